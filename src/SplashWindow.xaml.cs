@@ -322,9 +322,8 @@ namespace Lannetra.Components.SplashCore
         Thread.Sleep(300);
       }
 
-      // This deletes "KeepSplashOpen", not the suffixed name that was polled.
       if (blockFound)
-        RegistryReader.DeleteRegistryValue("KeepSplashOpen");
+        RegistryReader.DeleteRegistryValue(KeepOpenRegValueName);
 
       ForceCloseSplash(); 
     }
