@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Runtime.Remoting.Contexts;
 using System.Text;
@@ -29,6 +30,7 @@ namespace Lannetra.Components.SplashCore
     #endregion
 
     private SplashWindow _splashWindow;
+    private Exception _uiThreadException;
     private const int timeout = 20;
 
     private Timer _timoutTimer;
@@ -137,17 +139,22 @@ namespace Lannetra.Components.SplashCore
       }
 
       // The window must be created on its own STA thread running a dispatcher. The caller polls
-      // until that thread has assigned _splashWindow; if construction throws, this loop never
-      // ends.
+      // until that thread has assigned _splashWindow; if construction throws, the exception is
+      // rethrown here.
       var uiThreat = new Thread(() =>
         RunUiThread(scenario, parameters, keepOpen, fromSplashExe, hWndOwner));
 
       uiThreat.SetApartmentState(ApartmentState.STA);
       uiThreat.Start();
 
-      while (_splashWindow == null) 
+      while (_splashWindow == null && _uiThreadException == null) 
       {
         Thread.Sleep(100);
+      }
+
+      if (_uiThreadException != null)
+      {
+        ExceptionDispatchInfo.Capture(_uiThreadException).Throw();
       }
 
       return _splashWindow;
@@ -156,13 +163,21 @@ namespace Lannetra.Components.SplashCore
     private void RunUiThread((string, string) scenario, string [] parameters, bool keepOpen, bool fromSplashExe, IntPtr hWndOwner)
     {
       var dispatcher = Dispatcher.CurrentDispatcher;
-      _splashWindow = new SplashWindow(scenario, parameters[1])
+      try
       {
-        KeepSplashOpen = keepOpen,
-        UseFullScreenOverlay = fromSplashExe,
-        HWndOwner = hWndOwner,
-        FromSplashExe = fromSplashExe,
-      };
+        _splashWindow = new SplashWindow(scenario, parameters[1])
+        {
+          KeepSplashOpen = keepOpen,
+          UseFullScreenOverlay = fromSplashExe,
+          HWndOwner = hWndOwner,
+          FromSplashExe = fromSplashExe,
+        };
+      }
+      catch (Exception ex)
+      {
+        _uiThreadException = ex;
+        return;
+      }
 
       // The timers start before Dispatcher.Run, which blocks until the dispatcher shuts down.
       SetTerminationTimer(_splashWindow);
