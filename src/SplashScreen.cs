@@ -15,6 +15,7 @@ namespace Lannetra.Components.SplashCore
   public class SplashScreen : ISplashScreen
   {
     SplashWindow _splashWindow = null;
+    ManualResetEvent _windowCreated;
     DateTime _startTime;
 
     /// <summary>
@@ -25,6 +26,7 @@ namespace Lannetra.Components.SplashCore
     void ISplashScreen.Create(string commandLine, int hWndOwner)
     {
       _startTime = DateTime.Now;
+      _windowCreated = new ManualResetEvent(false);
       var scenario = ProductInfo.GetProductInfo(commandLine);
       var uiThreat = new Thread(() =>
       {
@@ -35,6 +37,7 @@ namespace Lannetra.Components.SplashCore
           HWndOwner = (IntPtr)hWndOwner,
           FromSplashExe = false,
         };
+        _windowCreated.Set();
         _splashWindow.Show();
         Dispatcher.Run();
       });
@@ -45,11 +48,12 @@ namespace Lannetra.Components.SplashCore
 
     /// <summary>
     /// With wait set, the close is held until at least 4 seconds after Create. It sleeps on the UI
-    /// thread, so the window is frozen during that time. Calling this before the UI thread has
-    /// assigned _splashWindow does nothing.
+    /// thread, so the window is frozen during that time. Called before the UI thread has assigned
+    /// _splashWindow, it waits for that; without Create it does nothing.
     /// </summary>
     void ISplashScreen.Close(bool wait)
     {
+      _windowCreated?.WaitOne();
       if (_splashWindow != null)
       {
         _splashWindow.Dispatcher.Invoke(DispatcherPriority.Normal, (ThreadStart)(() =>
