@@ -178,6 +178,7 @@ namespace Lannetra.Components.SplashCore
         _uiThreadException = ex;
         return;
       }
+      _splashWindow.Closed += (s, e) => dispatcher.BeginInvokeShutdown(DispatcherPriority.Background);
 
       // The timers start before Dispatcher.Run, which blocks until the dispatcher shuts down.
       SetTerminationTimer(_splashWindow);

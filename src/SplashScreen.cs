@@ -37,6 +37,7 @@ namespace Lannetra.Components.SplashCore
           HWndOwner = (IntPtr)hWndOwner,
           FromSplashExe = false,
         };
+        _splashWindow.Closed += (s, e) => Dispatcher.CurrentDispatcher.BeginInvokeShutdown(DispatcherPriority.Background);
         _windowCreated.Set();
         _splashWindow.Show();
         Dispatcher.Run();
