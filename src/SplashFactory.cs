@@ -112,9 +112,7 @@ namespace Lannetra.Components.SplashCore
 
         if (!debugMode)
         {
-          // Contains("") is true, so an empty product line passes this check, while a null one
-          // throws and ends as InvalidArguments.
-          if (!"sp".Contains(scenario.Item2))
+          if (scenario.Item2 != "s" && scenario.Item2 != "p")
           {
             throw new SplashException(SplashException.ExitReason.InvalidProductLine);
           }
