@@ -33,7 +33,7 @@ namespace Lannetra.Components.SplashCore
     private Exception _uiThreadException;
     private const int timeout = 20;
 
-    private Timer _timoutTimer;
+    private Timer _timeoutTimer;
     private Timer _overlayTestTimer;
     private bool _onceWasMe = false;
     private int _timerHitCount = 0;
@@ -139,11 +139,11 @@ namespace Lannetra.Components.SplashCore
       // The window must be created on its own STA thread running a dispatcher. The caller polls
       // until that thread has assigned _splashWindow; if construction throws, the exception is
       // rethrown here.
-      var uiThreat = new Thread(() =>
+      var uiThread = new Thread(() =>
         RunUiThread(scenario, parameters, keepOpen, fromSplashExe, hWndOwner));
 
-      uiThreat.SetApartmentState(ApartmentState.STA);
-      uiThreat.Start();
+      uiThread.SetApartmentState(ApartmentState.STA);
+      uiThread.Start();
 
       while (_splashWindow == null && _uiThreadException == null) 
       {
@@ -193,7 +193,7 @@ namespace Lannetra.Components.SplashCore
       };
 
       // A one-shot timer fires after 200 seconds; the constant timeout is not used here.
-      _timoutTimer = new Timer(timeoutCallback, null, TimeSpan.FromSeconds(200), System.Threading.Timeout.InfiniteTimeSpan);
+      _timeoutTimer = new Timer(timeoutCallback, null, TimeSpan.FromSeconds(200), System.Threading.Timeout.InfiniteTimeSpan);
       _overlayTestTimer = new Timer(OverlayTimerCallback(), null, TimeSpan.FromMilliseconds(200), TimeSpan.FromMilliseconds(200));
     }
 

@@ -28,7 +28,7 @@ namespace Lannetra.Components.SplashCore
       _startTime = DateTime.Now;
       _windowCreated = new ManualResetEvent(false);
       var scenario = ProductInfo.GetProductInfo(commandLine);
-      var uiThreat = new Thread(() =>
+      var uiThread = new Thread(() =>
       {
         _splashWindow = new SplashWindow(scenario, commandLine)
         {
@@ -42,9 +42,9 @@ namespace Lannetra.Components.SplashCore
         _splashWindow.Show();
         Dispatcher.Run();
       });
-      uiThreat.SetApartmentState(ApartmentState.STA);
-      uiThreat.IsBackground = true;
-      uiThreat.Start();
+      uiThread.SetApartmentState(ApartmentState.STA);
+      uiThread.IsBackground = true;
+      uiThread.Start();
     }
 
     /// <summary>

@@ -184,7 +184,7 @@ namespace Lannetra.Components.SplashCore
       });
     }
 
-    private void InitializeCommon(bool useWhiteOnRoseDesign)
+    private void InitializeCommon(bool useWhiteOnPinkDesign)
     {
       Player.Width = 504; 
       Player.Height = 284;
@@ -197,7 +197,7 @@ namespace Lannetra.Components.SplashCore
 
       UseDebugScreenPattern = RegistryReader.GetRegistryValue("DebugPattern") == "1";
 
-      ProgressForegroundBrush = useWhiteOnRoseDesign ? Brushes.White : PinkBrush;
+      ProgressForegroundBrush = useWhiteOnPinkDesign ? Brushes.White : PinkBrush;
       OnPropertyChanged(nameof(ProgressForegroundBrush));
 
       AnimationStarted = false;
