@@ -43,8 +43,8 @@ namespace Lannetra.Components.SplashCore
         return;
 
       Screen primaryMonitor = Screen.PrimaryScreen;
-      Rectangle rcPhScreen = new Rectangle(primaryMonitor.Bounds.Left, primaryMonitor.Bounds.Top, primaryMonitor.Bounds.Width, primaryMonitor.Bounds.Height);
-      Rectangle rcWorkingArea = new Rectangle(primaryMonitor.WorkingArea.Left, primaryMonitor.WorkingArea.Top, primaryMonitor.WorkingArea.Width, primaryMonitor.WorkingArea.Height);
+      Rectangle rcPhScreen = primaryMonitor.Bounds;
+      Rectangle rcWorkingArea = primaryMonitor.WorkingArea;
 
       var nullWindow = new NullWindow
       {
@@ -59,16 +59,12 @@ namespace Lannetra.Components.SplashCore
         var pointWindowScreenLeftTop = nullWindow.PointFromScreen(new Point(rcPhScreen.Left, rcPhScreen.Top));
         var pointWindowScreenRightBottom = nullWindow.PointFromScreen(new Point(rcPhScreen.Right, rcPhScreen.Bottom));
 
-        ScreenAreaCoords = new Rect(
-            new Point(pointWindowScreenLeftTop.X, pointWindowScreenLeftTop.Y),
-            new Point(pointWindowScreenRightBottom.X, pointWindowScreenRightBottom.Y));
+        ScreenAreaCoords = new Rect(pointWindowScreenLeftTop, pointWindowScreenRightBottom);
 
         pointWindowScreenLeftTop = nullWindow.PointFromScreen(new Point(rcWorkingArea.Left, rcWorkingArea.Top));
         pointWindowScreenRightBottom = nullWindow.PointFromScreen(new Point(rcWorkingArea.Right, rcWorkingArea.Bottom));
 
-        WorkingAreaCoords = new Rect(
-            new Point(pointWindowScreenLeftTop.X, pointWindowScreenLeftTop.Y),
-            new Point(pointWindowScreenRightBottom.X, pointWindowScreenRightBottom.Y));
+        WorkingAreaCoords = new Rect(pointWindowScreenLeftTop, pointWindowScreenRightBottom);
       }
       finally
       {
