@@ -193,7 +193,7 @@ namespace Lannetra.Components.SplashCore
       };
 
       // A one-shot timer fires after 200 seconds; the constant timeout is not used here.
-      _timeoutTimer = new Timer(timeoutCallback, null, TimeSpan.FromSeconds(200), System.Threading.Timeout.InfiniteTimeSpan);
+      _timeoutTimer = new Timer(timeoutCallback, null, TimeSpan.FromSeconds(200), Timeout.InfiniteTimeSpan);
       _overlayTestTimer = new Timer(OverlayTimerCallback(), null, TimeSpan.FromMilliseconds(200), TimeSpan.FromMilliseconds(200));
     }
 
@@ -215,7 +215,7 @@ namespace Lannetra.Components.SplashCore
         {
           if (_timerHitCount > 5)
           {
-            _overlayTestTimer.Change(-1, -1);
+            _overlayTestTimer.Change(Timeout.Infinite, Timeout.Infinite);
             _splashWindow?.RemoveSpecialState();
           }
         }
