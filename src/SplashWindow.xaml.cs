@@ -312,8 +312,6 @@ namespace Lannetra.Components.SplashCore
         return;
       }
 
-      var startTime = DateTime.Now;
-
       bool blockFound = false;
       KeepOpenRegValueName = "KeepSplashOpen_" + _originalArg1;
       while (RegistryReader.GetRegistryValue(KeepOpenRegValueName) == "1")
