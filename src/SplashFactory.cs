@@ -21,7 +21,7 @@ namespace Lannetra.Components.SplashCore
     /// <summary>
     /// SetLastError is false because another WinAPI call happens in between.
     /// </summary>
-    [DllImport("user32.dll", SetLastError = false)] // SetLastError must be false. Otherwise it will not work because another WinAPI call are used in the meantime.
+    [DllImport("user32.dll", SetLastError = false)]
     static extern IntPtr GetForegroundWindow();
 
     [DllImport("user32.dll", SetLastError = true)]
@@ -206,7 +206,7 @@ namespace Lannetra.Components.SplashCore
     {
       return o =>
       {
-        var hWnd = GetForegroundWindow(); // Es geht hier auf jeden Fall um das Vordergrundfenster. Das kann nie der Desktop seinAppWindow
+        var hWnd = GetForegroundWindow(); // Es geht hier auf jeden Fall um das Vordergrundfenster. Das kann nie der Desktop sein.
         GetWindowThreadProcessId(hWnd, out var procId);
         var pid = (uint)Process.GetCurrentProcess().Id;
         var isCurrentProcessTopmostWindow = procId == pid;

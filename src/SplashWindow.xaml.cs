@@ -189,7 +189,7 @@ namespace Lannetra.Components.SplashCore
       Player.Width = 504; 
       Player.Height = 284;
 
-      // Der Modus "still must Before Play" sein.
+      // Der Modus "still" muss vor dem Abspielen gesetzt sein.
       if (ShowAsStillImage)
       {
         SwitchToStillImage(); 
